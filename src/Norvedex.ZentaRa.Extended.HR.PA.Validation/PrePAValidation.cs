@@ -248,5 +248,43 @@ namespace SoldeVex.ZentaRa.Extended.HR.PA.Validation
                 //-- No Action needed because no Entity Connection.
             }
         }
+
+        public virtual MessageResult ValidateInputWithTimeManagementPolicy(ZentaRaEntities ent, bool integrate, string typeFilter, InfotypeMode itypeMode, Dictionary<string, object> keyEntity, Dictionary<string, object> dataEntity)
+        {
+            var message = new MessageResult();
+            message.code = "";
+            message.text = "";
+            message.type = "S";
+
+            CollisionType collType;
+            switch (typeFilter.Substring(typeFilter.Length - 4, 4))
+            {
+                case "0016": collType = CollisionType.Overtime; break;
+                case "0019": collType = CollisionType.Attendance; break;
+                case "0018": collType = CollisionType.Absence; break;
+                default: return message;
+            }
+
+            Func<string, string> data = key => dataEntity.ContainsKey(key) && dataEntity[key] != null ? dataEntity[key].ToString() : "";
+            var collision = ValidateTimeCollision(ent, data("day_before_flag"), data("emp_id"), data("start_date"), data("end_date"), data("time_start"), data("time_end"), collType);
+            var text = collision.Message ?? "OK";
+            if (text.StartsWith("E#"))
+            {
+                message.type = "E";
+                message.text = text.Substring(2).Trim();
+            }
+            else if (text.StartsWith("W#"))
+            {
+                message.type = "W";
+                message.action = "1";
+                message.text = text.Substring(2).Trim();
+            }
+            else if (text != "OK")
+            {
+                message.type = "E";
+                message.text = text;
+            }
+            return message;
+        }
     }
 }

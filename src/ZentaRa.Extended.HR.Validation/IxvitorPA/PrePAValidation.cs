@@ -10,7 +10,7 @@ using SoldeVex.ZentaRa.Product.HR.WebComponent.Util;
 
 namespace SoldeVex.ZentaRa.Extended.HR.PA.Validation
 {
-    public class PrePAValidation
+    public partial class PrePAValidation
     {
         public virtual void CheckValMDTemp(ref Dictionary<string, object> parameters)
         {

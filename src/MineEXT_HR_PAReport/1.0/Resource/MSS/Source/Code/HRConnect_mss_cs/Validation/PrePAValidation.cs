@@ -9,16 +9,8 @@ using System.Linq;
 
 namespace SoldeVex.ZentaRa.Extended.HR.PA.Validation
 {
-    public class PrePAValidation
+    public partial class PrePAValidation
     {
-        private static readonly ILog Log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
-
-        public static PrePAValidation Instance
-        {
-            get
-            { return new PrePAValidation(); }
-        }
-
         public virtual void CheckValOffering(ref Dictionary<string, Object> parameters)
         {
             string userchange = parameters.ContainsKey("userchange") ? (string)parameters["userchange"] : "";
