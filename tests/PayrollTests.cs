@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using SoldeVex.ZentaRa.Extended.HR.PA.Validation;
 using SoldeVex.ZentaRa.Product.Core.DataComponent;
@@ -105,21 +104,20 @@ namespace ZentaRa.Extended.HR.PA.Validation.Tests
             Assert.Null(Check("CheckEmployeeMovement", forced));
         }
 
-        private static void PostValidate(Dictionary<string, object> parameters)
+        private hr_md_emp_md0015 SavePayrollData(string s_date)
         {
+            var control = new hr_md_emp_md0015 { landscape = "100", emp_id = "E001", payment_up_to = "202611", retro_date = "" };
+            var parameters = new Dictionary<string, object> { { "s_date", s_date }, { "ent", ent }, { "empPayrollControl", control },
+                { "mdConf", new hr_cust_md_conf { md_type = "empmd0008", payroll = "1" } } };
             var post = typeof(PrePAValidation).Assembly.GetType("Norvedex.ZentaRa.Extended.HR.PA.Validation.PostPAValidation");
             post.GetMethod("UpdateRetroAndCorrectionStatInEmpStat").Invoke(null, new object[] { parameters });
+            return control;
         }
 
         [Fact]
         public void SaveAfterPaidPeriodSetsRetroDate()
         {
-            var control = new hr_md_emp_md0015 { landscape = "100", emp_id = "E001", payment_up_to = "202611", retro_date = "" };
-            ent.Add(control);
-            var parameters = new Dictionary<string, object> { { "s_date", "20261215" }, { "ent", ent }, { "empPayrollControl", control },
-                { "mdConf", new hr_cust_md_conf { md_type = "empmd0008", payroll = "1" } } };
-
-            PostValidate(parameters);
+            var control = SavePayrollData("20261215");
 
             Assert.Equal("20261215", control.retro_date);
             Assert.Equal("1", control.correction_status);
@@ -128,11 +126,7 @@ namespace ZentaRa.Extended.HR.PA.Validation.Tests
         [Fact]
         public void SaveInPaidPeriodKeepsRetroDate()
         {
-            var control = new hr_md_emp_md0015 { landscape = "100", emp_id = "E001", payment_up_to = "202611", retro_date = "" };
-            var parameters = new Dictionary<string, object> { { "s_date", "20261101" }, { "ent", ent }, { "empPayrollControl", control },
-                { "mdConf", new hr_cust_md_conf { md_type = "empmd0008", payroll = "1" } } };
-
-            PostValidate(parameters);
+            var control = SavePayrollData("20261101");
 
             Assert.Equal("", control.retro_date);
             Assert.Equal("1", control.correction_status);
