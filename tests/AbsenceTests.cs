@@ -45,7 +45,6 @@ namespace ZentaRa.Extended.HR.PA.Validation.Tests
                 "emp_id", "E001", "start_date", past, "end_date", past, "absence_type", "0100");
             Assert.Equal("absence overlaps", Check("CheckAbsenceDateandType", parameters).message.text);
 
-            parameters.Remove("response");
             parameters["forceAction"] = true;
             Assert.Null(Check("CheckAbsenceDateandType", parameters));
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using SoldeVex.ZentaRa.Product.Core.DataComponent;
 using SoldeVex.ZentaRa.Product.HR.SysData;
 using Xunit;
@@ -12,7 +13,7 @@ namespace ZentaRa.Extended.HR.PA.Validation.Tests
             ent.Add(new hr_md_app_md0027 { landscape = "100", emp_id = "A01", activity_type = type, applicant_status = status });
         }
 
-        private System.Collections.Generic.Dictionary<string, object> ActivityParams(string type, string status)
+        private Dictionary<string, object> ActivityParams(string type, string status)
         {
             var parameters = Params("appmd0027", SystUtility.InfotypeMode.Insert,
                 "activity_type", type, "applicant_status", status, "start_date", "20270101", "end_date", "99991231");
@@ -31,7 +32,6 @@ namespace ZentaRa.Extended.HR.PA.Validation.Tests
             {
                 Activity(type, "02");
                 Assert.False(Check("CheckValActivity", parameters).success);
-                parameters.Remove("response");
             }
             Activity("60", "02");
             Assert.Null(Check("CheckValActivity", parameters));
@@ -62,7 +62,6 @@ namespace ZentaRa.Extended.HR.PA.Validation.Tests
             Assert.False(response.success);
             Assert.Equal("1", response.message.action);
 
-            parameters.Remove("response");
             parameters["forceAction"] = true;
             Assert.Null(Check("CheckAppHiring", parameters));
         }

@@ -32,6 +32,7 @@ namespace ZentaRa.Extended.HR.PA.Validation.Tests
         protected SolreraResult Check(string check, Dictionary<string, object> parameters)
         {
             parameters["ent"] = ent;
+            parameters.Remove("response");
             var args = new object[] { parameters };
             typeof(PrePAValidation).GetMethod(check).Invoke(PrePAValidation.Instance, args);
             var response = (Dictionary<string, object>)args[0];
