@@ -35,6 +35,8 @@ namespace ZentaRa.Extended.HR.PA.Validation.Tests
             }
             Activity("60", "02");
             Assert.Null(Check("CheckValActivity", parameters));
+            Activity("31", "02");
+            Assert.Null(Check("CheckValActivity", parameters));
         }
 
         [Fact]

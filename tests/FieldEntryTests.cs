@@ -34,6 +34,11 @@ namespace ZentaRa.Extended.HR.PA.Validation.Tests
 
             Assert.Null(Text("employee_office", "JKT", "office_tax", "T1"));
             Assert.Equal("Field : employee_office, with data : JKT, is not possible entry.", Text("employee_office", "JKT", "office_tax", "T2"));
+
+            ent.Add(new hr_md_field { landscape = "100", code = "0002", field_name = "home_office", required = "0" });
+            ent.Add(new base_cust_field_structure { landscape = "100", md_type = "empmd0002", field_name = "home_office", structure_type = "query", table_context = "base_cust_ref_emp_office", field_context = "tax_office:tax_office" });
+            ent.Add(new hr_md_field { landscape = "100", code = "0002", field_name = "work_office", required = "0", @class = "lookupfld", controller_store_emp = "base_cust_ref_emp_office", change_func_target = "tax_office:tax_office" });
+            Assert.Null(Text("home_office", "JKT", "work_office", "JKT", "tax_office", "T1"));
         }
 
         [Fact]
@@ -42,9 +47,11 @@ namespace ZentaRa.Extended.HR.PA.Validation.Tests
             ent.Add(new hr_md_field { landscape = "100", code = "0002", field_name = "employee_status", required = "0" });
             ent.Add(new base_cust_field_structure { landscape = "100", md_type = "empmd0002", field_name = "employee_status", structure_type = "table", table_context = "base_cust_ref_emp_status", field_context = "emp_status" });
             ent.Add(new base_cust_ref_emp_status { emp_status = "A" });
+            ent.Add(new base_cust_ref_emp_status { emp_status = "AK" });
 
             Assert.Null(Text("employee_status", "A"));
             Assert.Equal("Field : employee_status, with data : Z, is not possible entry.", Text("employee_status", "Z"));
+            Assert.Equal("Field : employee_status, with data : K, is not possible entry.", Text("employee_status", "K"));
         }
 
         [Fact]

@@ -44,6 +44,13 @@ namespace ZentaRa.Extended.HR.PA.Validation.Tests
             Assert.Equal("You can not update Master Data Payroll Related backward from retro limit period (202611).", response.message.text);
 
             Assert.Null(Check("CheckValMDTemp", Temp("empmd00T1", SystUtility.InfotypeMode.Insert, "20261101", "20261130")));
+
+            foreach (var withoutAssignment in new[] { Temp("empmd00T1", SystUtility.InfotypeMode.Insert, "20261101", "20261130"), Temp("empmd00T2", SystUtility.InfotypeMode.Insert, "20261101", "20261130") })
+            {
+                withoutAssignment["emp_id"] = "E002";
+                ((Dictionary<string, object>)withoutAssignment["dataEntity"])["payroll_group"] = "01";
+                Assert.Null(Check("CheckValMDTemp", withoutAssignment));
+            }
         }
 
         [Fact]
@@ -95,6 +102,10 @@ namespace ZentaRa.Extended.HR.PA.Validation.Tests
         [Fact]
         public void TerminationInRetentionAsksForConfirmation()
         {
+            Assert.Null(Check("CheckEmployeeMovement", Movement("09", "JKT", "20270101")));
+            ent.Add(new hr_md_emp_md0010 { emp_id = "E001", data_type = "02", start_date = "20240101", end_date = "20241231" });
+            ent.Add(new hr_md_emp_md0010 { emp_id = "E001", data_type = "02", start_date = "20260101", end_date = "20271231" });
+
             var response = Check("CheckEmployeeMovement", Movement("09", "JKT", "20270101"));
             Assert.Equal("W", response.message.type);
             Assert.Equal("1", response.message.action);
@@ -104,11 +115,11 @@ namespace ZentaRa.Extended.HR.PA.Validation.Tests
             Assert.Null(Check("CheckEmployeeMovement", forced));
         }
 
-        private hr_md_emp_md0015 SavePayrollData(string s_date)
+        private hr_md_emp_md0015 SavePayrollData(string s_date, string emp_id = "E001", string md_type = "empmd0008")
         {
-            var control = new hr_md_emp_md0015 { landscape = "100", emp_id = "E001", payment_up_to = "202611", retro_date = "" };
+            var control = new hr_md_emp_md0015 { landscape = "100", emp_id = emp_id, payment_up_to = "202611", retro_date = "" };
             var parameters = new Dictionary<string, object> { { "s_date", s_date }, { "ent", ent }, { "empPayrollControl", control },
-                { "mdConf", new hr_cust_md_conf { md_type = "empmd0008", payroll = "1" } } };
+                { "mdConf", new hr_cust_md_conf { md_type = md_type, payroll = "1" } } };
             var post = typeof(PrePAValidation).Assembly.GetType("Norvedex.ZentaRa.Extended.HR.PA.Validation.PostPAValidation");
             post.GetMethod("UpdateRetroAndCorrectionStatInEmpStat").Invoke(null, new object[] { parameters });
             return control;
@@ -121,6 +132,14 @@ namespace ZentaRa.Extended.HR.PA.Validation.Tests
 
             Assert.Equal("20261215", control.retro_date);
             Assert.Equal("1", control.correction_status);
+        }
+
+        [Fact]
+        public void FirstAssignmentInPayrollGroup01SetsRetroDate()
+        {
+            ent.Add(new hr_md_emp_md0002 { landscape = "100", emp_id = "E002", start_date = "20261101", end_date = "99991231", payroll_group = "01" });
+
+            Assert.Equal("20261101", SavePayrollData("20261101", "E002", "empmd0002").retro_date);
         }
 
         [Fact]

@@ -37,6 +37,7 @@ namespace ZentaRa.Extended.HR.PA.Validation.Tests
         [Fact]
         public void OvertimeMustLieInsideAnAttendance()
         {
+            Assert.Equal("OK", Collision("20270111", "1700", "1800", PrePAValidation.CollisionType.Overtime));
             ent.Add(new hr_tm_time_collision { time_event = "0016", reference_check = "0019", message_type = "E" });
 
             Assert.Equal("OK", Collision("20270110", "1600", "1700", PrePAValidation.CollisionType.Overtime));

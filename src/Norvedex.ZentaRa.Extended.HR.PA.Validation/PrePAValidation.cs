@@ -70,7 +70,7 @@ namespace SoldeVex.ZentaRa.Extended.HR.PA.Validation
                                                 var caskvalue = dataEntity[caskctxt[1]];
                                                 if (caskvalue != null)
                                                 {
-                                                    field_context = field_context.Replace(caskctxt[1], caskvalue.ToString());
+                                                    field_context = field_context.Replace(asCtxt, caskctxt[0] + ":" + caskvalue.ToString());
                                                 }
                                             }
                                         }
@@ -85,7 +85,7 @@ namespace SoldeVex.ZentaRa.Extended.HR.PA.Validation
                                 else if (structure.structure_type == "table")
                                 {
                                     var lstCombo = imp.GetComboData(landscape, structure.table_context, structure.field_context, structure.field_context);
-                                    var combo = lstCombo.Where(x => x.Value.Contains(dataEntity[field.field_name].ToString())).FirstOrDefault();
+                                    var combo = lstCombo.Where(x => x.Value == dataEntity[field.field_name].ToString()).FirstOrDefault();
                                     if (combo == null)
                                     {
                                         isTrue = false;
@@ -111,7 +111,7 @@ namespace SoldeVex.ZentaRa.Extended.HR.PA.Validation
                                                     var caskvalue = dataEntity[ctxtSoud];
                                                     if (caskvalue != null)
                                                     {
-                                                        field_context = field_context.Replace(caskctxt[1], caskvalue.ToString());
+                                                        field_context = field_context.Replace(asCtxt, caskctxt[0] + ":" + caskvalue.ToString());
                                                     }
                                                 }
                                             }

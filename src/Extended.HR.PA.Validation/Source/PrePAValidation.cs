@@ -199,7 +199,7 @@ namespace SoldeVex.ZentaRa.Extended.HR.PA.Validation
                     }
                 }
 
-                if ( absEndTime.CompareTo(keyDateStart + time_start) >= 0 && absEndTime.CompareTo(keyDateEnd + time_end) >= 0)
+                if (absEndTime != null && absEndTime.CompareTo(keyDateStart + time_start) >= 0 && absEndTime.CompareTo(keyDateEnd + time_end) >= 0)
                 {
                     resultBisnisModel.Message = "OK";
                 }

@@ -54,7 +54,7 @@ namespace SoldeVex.ZentaRa.Extended.HR.PA.Validation
                     if (app_stat == "05")
                     {
 
-                        if (offering == 1 && persetujuan == 1 && wawancara_hr == 1 && wawancara_user == 1)
+                        if (offering >= 1 && persetujuan >= 1 && wawancara_hr >= 1 && wawancara_user >= 1)
                         {
                             Log.Info("okay");
                         }

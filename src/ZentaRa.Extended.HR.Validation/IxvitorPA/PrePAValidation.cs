@@ -89,21 +89,21 @@ namespace SoldeVex.ZentaRa.Extended.HR.PA.Validation
                                     }
                                 }
 
-                                paygroup = ent.hr_md_emp_md0002.Where(x => x.landscape == "100" && x.emp_id == emp_id
+                                paygroup = (ent.hr_md_emp_md0002.Where(x => x.landscape == "100" && x.emp_id == emp_id
                                                                 && x.start_date.CompareTo(now8) <= 0
                                                                 && x.end_date.CompareTo(now8) >= 0)
                                                         .Select(x => x.payroll_group)
-                                                        .FirstOrDefault()
+                                                        .FirstOrDefault() ?? "")
                                                         .ToString();
                                 Log.Info("paygroup3=" + paygroup);
                             }
                             else
                             {
-                                paygroup = ent.hr_md_emp_md0002.Where(x => x.landscape == "100" && x.emp_id == emp_id
+                                paygroup = (ent.hr_md_emp_md0002.Where(x => x.landscape == "100" && x.emp_id == emp_id
                                                                 && x.start_date.CompareTo(now8) <= 0
                                                                 && x.end_date.CompareTo(now8) >= 0)
                                             .Select(x => x.payroll_group)
-                                            .FirstOrDefault()
+                                            .FirstOrDefault() ?? "")
                                             .ToString();
                                 Log.Info("paygroup2=" + paygroup);
                            }

@@ -28,7 +28,7 @@ namespace Norvedex.ZentaRa.Extended.HR.PA.Validation
                         hr_md_emp_md0002 empmovementforsal = ent.hr_md_emp_md0002.Where(x => x.emp_id == empPayrollControl.emp_id && x.start_date == s_date).FirstOrDefault();
                         if (mdConf.md_type == "empmd0002")
                         {
-                            if (empmovement.payroll_group != "01" && empmovementforsal.payroll_group == "01")
+                            if ((empmovement == null || empmovement.payroll_group != "01") && empmovementforsal.payroll_group == "01")
                             {
                                 empPayrollControl.retro_date = s_date;
                                 ent.SaveChanges();

@@ -190,10 +190,10 @@ namespace SoldeVex.ZentaRa.Extended.HR.PA.Validation
                         if (codeterminateval == movement_type)
                         {
                             var employeeterminatevalmd10 = ent.hr_md_emp_md0010.Where(x => x.emp_id == emp_id && x.data_type == "02"
-                                && ((start_date.CompareTo(x.start_date) < 0 && end_date.CompareTo(x.start_date) < 0)
+                                && !((start_date.CompareTo(x.start_date) < 0 && end_date.CompareTo(x.start_date) < 0)
                                 || (start_date.CompareTo(x.end_date) > 0 && end_date.CompareTo(x.end_date) > 0))).Select(x => x.emp_id).Count();
                             Log.Info("employeeterminatevalmd10=" + employeeterminatevalmd10);
-                            if (employeeterminatevalmd10 == 0 && !forceAction)
+                            if (employeeterminatevalmd10 > 0 && !forceAction)
                             {
                                 message.action = "1";
                                 message.type = "W";
