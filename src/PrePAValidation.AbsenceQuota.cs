@@ -15,9 +15,6 @@ namespace SoldeVex.ZentaRa.Extended.HR.PA.Validation
     public partial class PrePAValidation
     {
 
-        private static PrePAValidation instance = null;
-        private static readonly ILog Log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
-
         public virtual void CheckAbsenceQuotaDateandType(ref Dictionary<string, object> parameters)
         {
             

@@ -1,3 +1,4 @@
+using log4net;
 using SoldeVex.ZentaRa.Product.Core.BusinessComponent;
 using SoldeVex.ZentaRa.Product.Core.DataComponent;
 using SoldeVex.ZentaRa.Product.Core.DataContract;
@@ -11,6 +12,8 @@ namespace SoldeVex.ZentaRa.Extended.HR.PA.Validation
 {
     public partial class PrePAValidation
     {
+        private static PrePAValidation instance = null;
+        private static readonly ILog Log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
         public static PrePAValidation Instance
         {
