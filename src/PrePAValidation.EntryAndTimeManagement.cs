@@ -45,7 +45,7 @@ namespace SoldeVex.ZentaRa.Extended.HR.PA.Validation
                 var lstFields = ent.hr_md_field.Where(x => x.landscape == landscape && x.code == md_code).ToList();
                 var lstAllPossible = ent.base_cust_field_structure.Where(x => x.landscape == landscape && x.md_type == typeFilter).ToList();
 
-                var isTrue = true;
+                var isPossible = true;
                 IUserControl imp = new UserControlImplementation();
                 foreach (var field in lstFields)
                 {
@@ -56,21 +56,21 @@ namespace SoldeVex.ZentaRa.Extended.HR.PA.Validation
                             var structure = lstAllPossible.AsParallel().Where(x => x.field_name.ToLower() == field.field_name.ToLower()).FirstOrDefault();
                             if (structure != null)
                             {
-                                isTrue = true;
+                                isPossible = true;
                                 if (structure.structure_type == "query")
                                 {
                                     var field_context = structure.field_context ?? "";
                                     if (field_context != "")
                                     {
-                                        foreach (var asCtxt in field_context.Split(new string[] { "|" }, StringSplitOptions.RemoveEmptyEntries))
+                                        foreach (var contextPair in field_context.Split(new string[] { "|" }, StringSplitOptions.RemoveEmptyEntries))
                                         {
-                                            var caskctxt = asCtxt.Split(new string[] { ":" }, StringSplitOptions.RemoveEmptyEntries);
-                                            if (caskctxt.Length == 2)
+                                            var contextParts = contextPair.Split(new string[] { ":" }, StringSplitOptions.RemoveEmptyEntries);
+                                            if (contextParts.Length == 2)
                                             {
-                                                var caskvalue = dataEntity[caskctxt[1]];
-                                                if (caskvalue != null)
+                                                var contextValue = dataEntity[contextParts[1]];
+                                                if (contextValue != null)
                                                 {
-                                                    field_context = field_context.Replace(asCtxt, caskctxt[0] + ":" + caskvalue.ToString());
+                                                    field_context = field_context.Replace(contextPair, contextParts[0] + ":" + contextValue.ToString());
                                                 }
                                             }
                                         }
@@ -79,7 +79,7 @@ namespace SoldeVex.ZentaRa.Extended.HR.PA.Validation
                                     var dsc = imp.GetDynamicDesc(landscape, structure.table_context, s_date, dataEntity[field.field_name].ToString(), field_context);
                                     if (string.IsNullOrWhiteSpace(dsc))
                                     {
-                                        isTrue = false;
+                                        isPossible = false;
                                     }
                                 }
                                 else if (structure.structure_type == "table")
@@ -88,7 +88,7 @@ namespace SoldeVex.ZentaRa.Extended.HR.PA.Validation
                                     var combo = lstCombo.Where(x => x.Value == dataEntity[field.field_name].ToString()).FirstOrDefault();
                                     if (combo == null)
                                     {
-                                        isTrue = false;
+                                        isPossible = false;
                                     }
                                 }
                             }
@@ -96,22 +96,22 @@ namespace SoldeVex.ZentaRa.Extended.HR.PA.Validation
                             {
                                 if (!string.IsNullOrWhiteSpace(field.controller_store_emp))
                                 {
-                                    isTrue = true;
+                                    isPossible = true;
                                     if (field.@class == "lookupfld" || field.@class == "textlook")
                                     {
                                         var field_context = field.change_func_target ?? "";
                                         if (field_context != "")
                                         {
-                                            foreach (var asCtxt in field_context.Split(new string[] { "|" }, StringSplitOptions.RemoveEmptyEntries))
+                                            foreach (var contextPair in field_context.Split(new string[] { "|" }, StringSplitOptions.RemoveEmptyEntries))
                                             {
-                                                var caskctxt = asCtxt.Split(new string[] { ":" }, StringSplitOptions.RemoveEmptyEntries);
-                                                if (caskctxt.Length == 2)
+                                                var contextParts = contextPair.Split(new string[] { ":" }, StringSplitOptions.RemoveEmptyEntries);
+                                                if (contextParts.Length == 2)
                                                 {
-                                                    var ctxtSoud = caskctxt[1].Replace("[prefixid]", "");
-                                                    var caskvalue = dataEntity[ctxtSoud];
-                                                    if (caskvalue != null)
+                                                    var contextKey = contextParts[1].Replace("[prefixid]", "");
+                                                    var contextValue = dataEntity[contextKey];
+                                                    if (contextValue != null)
                                                     {
-                                                        field_context = field_context.Replace(asCtxt, caskctxt[0] + ":" + caskvalue.ToString());
+                                                        field_context = field_context.Replace(contextPair, contextParts[0] + ":" + contextValue.ToString());
                                                     }
                                                 }
                                             }
@@ -120,13 +120,13 @@ namespace SoldeVex.ZentaRa.Extended.HR.PA.Validation
                                         var dsc = imp.GetDynamicDesc(landscape, field.controller_store_emp, s_date, dataEntity[field.field_name].ToString(), field_context);
                                         if (string.IsNullOrWhiteSpace(dsc))
                                         {
-                                            isTrue = false;
+                                            isPossible = false;
                                         }
                                     }
                                 }
                             }
 
-                            if (!isTrue)
+                            if (!isPossible)
                             {
                                 message.type = "E";
                                 message.text = "Field : " + field.field_name + ", with data : " + dataEntity[field.field_name].ToString() + ", is not possible entry.";
