@@ -61,27 +61,27 @@ namespace SoldeVex.ZentaRa.Extended.HR.PA.Validation
                             var start_date = dataEntity["start_date"].ToString();
                             var end_date = dataEntity["end_date"].ToString();
                             string paygroup = "";
-                            var empList = ent.hr_md_emp_md0015
+                            var hiringDate = ent.hr_md_emp_md0015
                                 .Where(x => x.landscape == "100" && x.emp_id == emp_id)
                                 .Select(x => x.hiring_date)
                                 .FirstOrDefault();
-                            Log.Info("hiringdate=" + empList);
+                            Log.Info("hiringdate=" + hiringDate);
                             if (mdType.CompareTo("empmd00T2")==0)
                             {
                                 paygroup = dataEntity["payroll_group"].ToString();
                                 Log.Info("paygroup1=" + paygroup);
-                                var payControlltemp = ent.hr_tr_payroll_group_maintenance
+                                var tempGroupRetroLimit = ent.hr_tr_payroll_group_maintenance
                                                 .Where(x => x.landscape == "100" && x.payroll_group == paygroup)
                                                 .Select(x => x.retro_limitation)
                                                 .FirstOrDefault();
-                                Log.Info("payControlltemp=" + payControlltemp);
-                                if (payControlltemp != null &&  payControlltemp.Count() > 0)
+                                Log.Info("payControlltemp=" + tempGroupRetroLimit);
+                                if (tempGroupRetroLimit != null &&  tempGroupRetroLimit.Count() > 0)
                                 {
-                                    if (s_date.Substring(0, 6).CompareTo(payControlltemp) < 0 || e_date.Substring(0, 6).CompareTo(payControlltemp) < 0)
+                                    if (s_date.Substring(0, 6).CompareTo(tempGroupRetroLimit) < 0 || e_date.Substring(0, 6).CompareTo(tempGroupRetroLimit) < 0)
                                     {
                                         Log.Info("retrocek= 0");
                                         msgResult.type = "E";
-                                        msgResult.text = string.Format("You can not update Master Data Payroll Related backward from retro limit period (" + payControlltemp + ").");
+                                        msgResult.text = string.Format("You can not update Master Data Payroll Related backward from retro limit period (" + tempGroupRetroLimit + ").");
                                         result.success = false;
                                         result.message = msgResult;
                                         parameters["response"] = result;
@@ -107,32 +107,32 @@ namespace SoldeVex.ZentaRa.Extended.HR.PA.Validation
                                             .ToString();
                                 Log.Info("paygroup2=" + paygroup);
                            }
-                            var payControll = ent.hr_tr_payroll_group_maintenance
+                            var retroLimit = ent.hr_tr_payroll_group_maintenance
                                 .Where(x => x.landscape == "100" && x.payroll_group == paygroup)
                                 .Select(x => x.retro_limitation)
                                 .FirstOrDefault();
-                            Log.Info("payControll=" + payControll);
-                            if (payControll != null &&  payControll.Count() > 0)
+                            Log.Info("payControll=" + retroLimit);
+                            if (retroLimit != null &&  retroLimit.Count() > 0)
                             {
-                                if (s_date.Substring(0, 6).CompareTo(payControll) < 0 || e_date.Substring(0, 6).CompareTo(payControll) < 0)
+                                if (s_date.Substring(0, 6).CompareTo(retroLimit) < 0 || e_date.Substring(0, 6).CompareTo(retroLimit) < 0)
                                 {
                                     Log.Info("retrocek= 0");
                                     msgResult.type = "E";
-                                    msgResult.text = string.Format("You can not update Master Data Payroll Related backward from retro limit period (" + payControll + ").");
+                                    msgResult.text = string.Format("You can not update Master Data Payroll Related backward from retro limit period (" + retroLimit + ").");
                                     result.success = false;
                                     result.message = msgResult;
                                     parameters["response"] = result;
                                     return;
                                 }
                             }
-                            if (empList != null)
+                            if (hiringDate != null)
                             {
                                 
-                                if (s_date.CompareTo(empList) < 0 || e_date.CompareTo(empList) < 0)
+                                if (s_date.CompareTo(hiringDate) < 0 || e_date.CompareTo(hiringDate) < 0)
                                 {
                                     Log.Info("hiringcek = 0");
                                     msgResult.type = "E";
-                                    msgResult.text = string.Format("You can not update Master Data Payroll Related backward from hiringdate (" + empList + ").");
+                                    msgResult.text = string.Format("You can not update Master Data Payroll Related backward from hiringdate (" + hiringDate + ").");
                                     result.success = false;
                                     result.message = msgResult;
                                     parameters["response"] = result;
