@@ -43,7 +43,7 @@ namespace SoldeVex.ZentaRa.Extended.HR.PA.Validation
                     string employee_office = header_data["employee_office"].ToString();
                     string start_date = header_data["start_date"].ToString();
                     string end_date = header_data["end_date"].ToString();
-                    string tax_office = " ".Trim();
+                    string tax_office = "";
                     if (string.IsNullOrEmpty(tax_office))
                     {
                         base_cust_ref_emp_office base_cust_ref_emp_office = ent.base_cust_ref_emp_office.Where(x => x.emp_subarea == employee_office).FirstOrDefault();
@@ -86,7 +86,7 @@ namespace SoldeVex.ZentaRa.Extended.HR.PA.Validation
                     }
 
                     hr_md_emp_md0002 employeeAssignmentBefore = ent.hr_md_emp_md0002.Where(x => x.emp_id == emp_id && x.start_date.CompareTo(start_date) < 0 && x.end_date == "99991231").FirstOrDefault();
-                    string tax_office_before = " ".Trim();
+                    string tax_office_before = "";
                     Log.Info("tax_office_before=" + tax_office_before);
                     if (string.IsNullOrEmpty(tax_office_before) && employeeAssignmentBefore != null)
                     {

@@ -170,12 +170,12 @@ namespace SoldeVex.ZentaRa.Extended.HR.PA.Validation
 
                 //Select Employee Work Schedule End Time
                 string wsEndTime = (from b in exx
-                                    let c = from cc in ent.hr_tm_workschedule_calender where (b.ws_type as string) == (cc.workschedule_type as string) select cc
+                                    let c = from cc in ent.hr_tm_workschedule_calender where b.ws_type == cc.workschedule_type select cc
                                     from d in c
                                     let e = from dd in ent.hr_tm_day_type where d.day_type == dd.day_type select dd
                                     from f in e
-                                    where (d.datespecified as string) == keyDateStart
-                                    select (string)f.end_time).FirstOrDefault();
+                                    where d.datespecified == keyDateStart
+                                    select f.end_time).FirstOrDefault();
 
                 //Select Earliest Absence Start Date + Time
                 string absStarTime = xa.OrderBy(x => x.start_date).ThenBy(x => x.time_start).Select(x => x.start_date + x.time_start).FirstOrDefault();
