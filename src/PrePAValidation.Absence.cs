@@ -15,9 +15,8 @@ namespace SoldeVex.ZentaRa.Extended.HR.PA.Validation
         {
             #region get data from parameter
             string mdType = parameters.ContainsKey("mdType") ? (string)parameters["mdType"] : "";
-            string dateStartOff = Converter.DatetimeToDateStrDB8(DateTime.Today);
-            string landscape = string.Empty;
-            landscape = parameters.ContainsKey("landscape") ? (string)parameters["landscape"] : "";
+            string today = Converter.DatetimeToDateStrDB8(DateTime.Today);
+            string landscape = parameters.ContainsKey("landscape") ? (string)parameters["landscape"] : "";
             string emp_id = parameters.ContainsKey("emp_id") ? (string)parameters["emp_id"] : "";
             string start_date = parameters.ContainsKey("s_date") ? (parameters["s_date"].ToString()) : "";
             start_date = String.IsNullOrEmpty(start_date) ? "" : start_date;
@@ -67,10 +66,8 @@ namespace SoldeVex.ZentaRa.Extended.HR.PA.Validation
 
                     absence_type = dataEntity["absence_type"].ToString();
 
-                    #region newq
                     #region oneday
-                    string mininumTime = dateStartOff;
-                    var isOneDay = start_date.CompareTo(end_date) == 0 ? true : false;
+                    var isOneDay = start_date.CompareTo(end_date) == 0;
 
                     #endregion
 
@@ -100,9 +97,9 @@ namespace SoldeVex.ZentaRa.Extended.HR.PA.Validation
                     }
                     else
                     {
-                        if (isOneDay == true)
+                        if (isOneDay)
                         {
-                            if ((end_date.CompareTo(mininumTime) <= 0) && !parameterForceActionVal)
+                            if ((end_date.CompareTo(today) <= 0) && !parameterForceActionVal)
                             {
                                 result.message.type = "E";
                                 result.message.text = string.Format(absMsg);
@@ -113,7 +110,7 @@ namespace SoldeVex.ZentaRa.Extended.HR.PA.Validation
                         }
                         else
                         {
-                            if ((end_date.CompareTo(mininumTime) <= 0 || start_date.CompareTo(mininumTime) <= 0) && !parameterForceActionVal)
+                            if ((end_date.CompareTo(today) <= 0 || start_date.CompareTo(today) <= 0) && !parameterForceActionVal)
                             {
                                 result.message.type = "E";
                                 result.message.text = string.Format(absMsg);
@@ -126,7 +123,6 @@ namespace SoldeVex.ZentaRa.Extended.HR.PA.Validation
 
                     #endregion
 
-                    #endregion
                     #endregion
 
                 }
