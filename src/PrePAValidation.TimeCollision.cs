@@ -143,11 +143,11 @@ namespace SoldeVex.ZentaRa.Extended.HR.PA.Validation
                     resultBisnisModel.Message = "OK";
                 }
 
-                //Code for getting collided Absence
+                //Code for getting collided Attendance
                 IQueryable<hr_md_emp_md0019> ex = from a in ent.hr_md_emp_md0019 where a.emp_id == emp_id && a.start_date.CompareTo(keyDateStart) <= 0 && a.end_date.CompareTo(keyDateStart) >= 0 select a;
                 List<hr_md_emp_md0019> exlist = ex.ToList();
 
-                List<hr_md_emp_md0019> xa = new List<hr_md_emp_md0019>();
+                List<hr_md_emp_md0019> attendances = new List<hr_md_emp_md0019>();
                 foreach (hr_md_emp_md0019 ab in exlist)
                 {
                     hr_md_emp_md0019 newData = new hr_md_emp_md0019();
@@ -161,7 +161,7 @@ namespace SoldeVex.ZentaRa.Extended.HR.PA.Validation
                         DateTime dd = Converter.DateStrDB14ToDatetime(ab.end_date + ab.time_end + "00").AddDays(1);
                         newData.end_date = Converter.DatetimeToDateStrDB8(dd);
                     }
-                    xa.Add(newData);
+                    attendances.Add(newData);
                 }
 
                 IQueryable<hr_md_emp_md0025> exx1 = from a in ent.hr_md_emp_md0025 where a.emp_id == emp_id && (a.start_date.CompareTo(keyDateStart) <= 0 && a.end_date.CompareTo(keyDateStart) >= 0) select a;
@@ -177,15 +177,15 @@ namespace SoldeVex.ZentaRa.Extended.HR.PA.Validation
                                     where d.datespecified == keyDateStart
                                     select f.end_time).FirstOrDefault();
 
-                //Select Earliest Absence Start Date + Time
-                string absStarTime = xa.OrderBy(x => x.start_date).ThenBy(x => x.time_start).Select(x => x.start_date + x.time_start).FirstOrDefault();
+                //Select Earliest Attendance Start Date + Time
+                string attStartTime = attendances.OrderBy(x => x.start_date).ThenBy(x => x.time_start).Select(x => x.start_date + x.time_start).FirstOrDefault();
 
-                //Select Latest Absence End Date + Time
-                string absEndTime = xa.OrderByDescending(x => x.end_date).ThenByDescending(x => x.time_end).Select(x => x.end_date + x.time_end).FirstOrDefault();
+                //Select Latest Attendance End Date + Time
+                string attEndTime = attendances.OrderByDescending(x => x.end_date).ThenByDescending(x => x.time_end).Select(x => x.end_date + x.time_end).FirstOrDefault();
 
                 string attType = (from a in ent.hr_tm_time_collision where a.time_event == "0016" && a.reference_check == "0019" select a.message_type).FirstOrDefault();
 
-                if ((absStarTime == null || absEndTime == null) || ((keyDateStart + wsEndTime).CompareTo(keyDateStart + time_start) > 0) || absEndTime.CompareTo(keyDateEnd + time_end) < 0)
+                if ((attStartTime == null || attEndTime == null) || ((keyDateStart + wsEndTime).CompareTo(keyDateStart + time_start) > 0) || attEndTime.CompareTo(keyDateEnd + time_end) < 0)
                 {
                     if (attType == "E")
                     {
@@ -199,7 +199,7 @@ namespace SoldeVex.ZentaRa.Extended.HR.PA.Validation
                     }
                 }
 
-                if (absEndTime != null && absEndTime.CompareTo(keyDateStart + time_start) >= 0 && absEndTime.CompareTo(keyDateEnd + time_end) >= 0)
+                if (attEndTime != null && attEndTime.CompareTo(keyDateStart + time_start) >= 0 && attEndTime.CompareTo(keyDateEnd + time_end) >= 0)
                 {
                     resultBisnisModel.Message = "OK";
                 }
